@@ -198,11 +198,11 @@ namespace Bravevia.Laser.CommonControls
                     break;
                 case "m/min^2":
                     retShowValue = Math.Round(showValue, 3);
-                    standardValue = showValue * 3.6;
+                    standardValue = showValue / 3.6;
                     break;
                 case "m/min^3":
                     retShowValue = Math.Round(showValue, 3);
-                    standardValue = showValue * 216;
+                    standardValue = showValue / 216;
                     break;
                 case "G(10m/s^2)":
                     retShowValue = Math.Round(showValue, 3);
@@ -254,10 +254,10 @@ namespace Bravevia.Laser.CommonControls
         /// </summary>
         public static Boolean ScopeCheck(Double showValue, Object minValue, Object maxValue, String curUnit, Double cardinalNum = 0)
         {
-            // With neither bound given, the check fails without showing any message.
+            // With neither bound given, every value passes.
             if (minValue == null && maxValue == null)
             {
-                return false;
+                return true;
             }
 
             // Bounds come in standard units, so they go through Convert into the display unit that

@@ -32,8 +32,8 @@ namespace Bravevia.Laser.CommonControls
             WaitingDialog waitingDialog = new WaitingDialog(callback);
             waitingDialog.Owner = owner;
             Point point = owner.PointToScreen(default(Point));
-            waitingDialog.Left = point.X + (owner.ActualWidth - owner.Width) / 2.0;
-            waitingDialog.Top = point.Y + (owner.ActualHeight - owner.Height) / 2.0;
+            waitingDialog.Left = point.X + (owner.ActualWidth - waitingDialog.Width) / 2.0;
+            waitingDialog.Top = point.Y + (owner.ActualHeight - waitingDialog.Height) / 2.0;
             waitingDialog.ShowDialog();
         }
     }

@@ -32,12 +32,26 @@ namespace Bravevia.Laser.CommonControls.Tests
         }
 
         [Fact]
+        public void ConvertBackIsTheInverseOfConvertForAccelerationAndJerk()
+        {
+            double standard = 0;
+            Assert.Equal(2160, UnitConvert.Convert(600, "m/min^2"));
+            UnitConvert.ConvertBack(2160, "m/min^2", ref standard);
+            Assert.Equal(600, standard, 9);
+
+            Assert.Equal(129600, UnitConvert.Convert(600, "m/min^3"));
+            UnitConvert.ConvertBack(129600, "m/min^3", ref standard);
+            Assert.Equal(600, standard, 9);
+        }
+
+        [Fact]
         public void ScopeCheckPassesValuesInsideTheConvertedBounds()
         {
             // Bounds are standard values: 12000 mm/min shows as 12 m/min, and a bound itself passes.
             Assert.True(UnitConvert.ScopeCheck(12, 0, 12000, "m/min"));
             Assert.True(UnitConvert.ScopeCheck(-5, null, 12000, "m/min"));
             Assert.True(UnitConvert.ScopeCheck(500, 1000, null, "m/min"));
+            Assert.True(UnitConvert.ScopeCheck(500, null, null, "m/min"));
         }
     }
 }
