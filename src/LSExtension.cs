@@ -59,7 +59,7 @@ namespace Bravevia.Laser.CommonControls
             set
             {
                 _value = value;
-                PropertyChanged.Invoke(this, new PropertyChangedEventArgs("Value"));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Value"));
             }
         }
 

@@ -64,26 +64,27 @@ namespace Bravevia.Laser.CommonControls
         void LaserUnitTextBox_Closed(object sender, System.EventArgs e)
         {
             var window = sender as System.Windows.Window;
+            window.Closing -= new System.ComponentModel.CancelEventHandler(LaserUnitTextBox_Closing);
             window.Closed -= new System.EventHandler(LaserUnitTextBox_Closed);
         }
 
         void LaserUnitTextBox_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            var window = sender as System.Windows.Window;
-            window.Closing -= new System.ComponentModel.CancelEventHandler(LaserUnitTextBox_Closing);
             // Only a focused box can hold text that has not been committed, so only that box is
             // validated before the window closes.
             if (this.IsFocused)
             {
                 var sb = string.Empty;
                 // Set before Verify so that OnLostFocus, if it follows during closing, does not
-                // show a second error box. The flag stays set, so this box skips lost-focus
-                // validation from then on.
+                // show a second error box.
                 isWindowClosed = true;
                 if (!this.Verify(ref sb))
                 {
                     CustomMessageBox.ShowOK(sb, "", Localizer.LS("UI.Controls.OK", "确定"), "Error");
                 }
+                // Another handler may still cancel the close, so the flag is cleared once the
+                // close has run.
+                this.Dispatcher.BeginInvoke(new Action(() => isWindowClosed = false));
             }
 
         }
@@ -125,22 +126,24 @@ namespace Bravevia.Laser.CommonControls
 
             // If Source is unset, Text is read as a value in standard units and becomes the stored
             // value; otherwise Source wins.
+            double parsed;
             if (this.Source == null)
             {
                 if (string.IsNullOrEmpty(this.Text))
                 {
                     return;
                 }
-                // A failed TryParse still sets privValue to 0, while Text keeps its old content.
-                if (!Double.TryParse(this.Text.ToString(), out privValue))
+                // Unparsable text leaves the stored value and Text as they were.
+                if (!Double.TryParse(this.Text.ToString(), out parsed))
                 {
                     return;
                 }
             }
-            else if (!Double.TryParse(this.Source, out privValue))
+            else if (!Double.TryParse(this.Source, out parsed))
             {
                 return;
             }
+            privValue = parsed;
             // Text shows the stored value converted to the current unit, not the raw input.
             this.Text = this.ValueForShow.ToString();
            
@@ -462,9 +465,9 @@ namespace Bravevia.Laser.CommonControls
             if (!string.IsNullOrEmpty(this.SelectedText))
             {
                 // With a selection, the selected part is replaced by the new text; otherwise the
-                // text is inserted at the caret. The caret index is taken as the selection start.
-                var str1 = this.Text.Substring(0, this.CaretIndex);
-                var str2 = this.Text.Substring(this.CaretIndex + this.SelectionLength);
+                // text is inserted at the caret.
+                var str1 = this.Text.Substring(0, this.SelectionStart);
+                var str2 = this.Text.Substring(this.SelectionStart + this.SelectionLength);
                 style = str1 + text + str2;
             }
             else
@@ -491,8 +494,8 @@ namespace Bravevia.Laser.CommonControls
             string style = string.Empty;
             if (!string.IsNullOrEmpty(this.SelectedText))
             {
-                var str1 = this.Text.Substring(0, this.CaretIndex);
-                var str2 = this.Text.Substring(this.CaretIndex + this.SelectionLength);
+                var str1 = this.Text.Substring(0, this.SelectionStart);
+                var str2 = this.Text.Substring(this.SelectionStart + this.SelectionLength);
                 style = str1 + text + str2;
             }
             else

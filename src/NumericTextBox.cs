@@ -77,8 +77,8 @@ namespace Bravevia.Laser.CommonControls
             string style = string.Empty;
             if (!string.IsNullOrEmpty(this.SelectedText))
             {
-                var str1 = this.Text.Substring(0, this.CaretIndex);
-                var str2 = this.Text.Substring(this.CaretIndex + this.SelectionLength);
+                var str1 = this.Text.Substring(0, this.SelectionStart);
+                var str2 = this.Text.Substring(this.SelectionStart + this.SelectionLength);
                 style = str1 + text + str2;
             }
             else
@@ -101,8 +101,8 @@ namespace Bravevia.Laser.CommonControls
             string style = string.Empty;
             if (!string.IsNullOrEmpty(this.SelectedText))
             {
-                var str1 = this.Text.Substring(0, this.CaretIndex);
-                var str2 = this.Text.Substring(this.CaretIndex + this.SelectionLength);
+                var str1 = this.Text.Substring(0, this.SelectionStart);
+                var str2 = this.Text.Substring(this.SelectionStart + this.SelectionLength);
                 style = str1 + text + str2;
             }
             else

@@ -117,7 +117,7 @@ namespace Bravevia.Laser.CommonControls
         /// <summary>
         /// 匹配米制的正则模板
         /// </summary>
-        private const String METRIC_REGEX_STR = @"((-?\d+\.?\d*)|((\(|\[).*(\)|\])))\s*({0})";
+        private const String METRIC_REGEX_STR = @"((-?\d+\.?\d*)|((\(|\[)[^\(\)\[\]]*(\)|\])))\s*({0})";
 
         /// <summary>
         /// 匹配数字的正则
@@ -301,7 +301,7 @@ namespace Bravevia.Laser.CommonControls
                 // 3.9370] in".
                 String unit = match.Groups[6].ToString(),
                        targetUnit = unit,
-                       numPart = match.ToString().TrimEnd(unit.ToCharArray());
+                       numPart = match.ToString().Substring(0, match.Groups[6].Index - match.Index);
 
                 // 匹配到的米制单位转换
                 return numberRegex.Replace(numPart, (m) =>
@@ -399,7 +399,7 @@ namespace Bravevia.Laser.CommonControls
                 }
             });
 
-            return String.Format(METRIC_REGEX_STR, String.Join("|", units.ToArray()));
+            return String.Format(METRIC_REGEX_STR, String.Join("|", units.ConvertAll(Regex.Escape).ToArray()));
         }
         #endregion
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.ExceptionServices;
 using System.Windows;
 
 namespace Bravevia.Laser.CommonControls
@@ -6,6 +7,8 @@ namespace Bravevia.Laser.CommonControls
     public partial class WaitingDialog : Window
     {
         private readonly Action callback;
+
+        private ExceptionDispatchInfo error;
 
         public WaitingDialog(Action callback)
         {
@@ -23,6 +26,15 @@ namespace Bravevia.Laser.CommonControls
 
         private void OnComplete(IAsyncResult ar)
         {
+            // EndInvoke rethrows what the callback threw; it is kept for Show to throw.
+            try
+            {
+                this.callback.EndInvoke(ar);
+            }
+            catch (Exception ex)
+            {
+                this.error = ExceptionDispatchInfo.Capture(ex);
+            }
             // This runs on that pool thread, so the close is passed to the window's dispatcher.
             base.Dispatcher.Invoke(new Action(this.Close));
         }
@@ -35,6 +47,7 @@ namespace Bravevia.Laser.CommonControls
             waitingDialog.Left = point.X + (owner.ActualWidth - waitingDialog.Width) / 2.0;
             waitingDialog.Top = point.Y + (owner.ActualHeight - waitingDialog.Height) / 2.0;
             waitingDialog.ShowDialog();
+            waitingDialog.error?.Throw();
         }
     }
 }

@@ -12,6 +12,12 @@ namespace Bravevia.Laser.CommonControls.Tests
             Assert.Equal("OK", Localizer.LS("UI.Confirm", "确定"));
             Assert.Equal("默认", Localizer.LS("UI.Missing", "默认"));
 
+            // The markup extension's Value reads through Localizer; setting it with no binding
+            // subscribed only notifies.
+            var extension = new LSExtension("UI.Confirm", "确定");
+            extension.Value = "ignored";
+            Assert.Equal("OK", extension.Value);
+
             Localizer.SetLS((key, value) => key);
             Assert.Equal("UI.Confirm", Localizer.LS("UI.Confirm", "确定"));
         }
