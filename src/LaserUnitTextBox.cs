@@ -32,7 +32,7 @@ namespace Bravevia.Laser.CommonControls
             // filtering or unit conversion.
             if (System.ComponentModel.DesignerProperties.GetIsInDesignMode(this))
             {
-                return; ;
+                return;
             }
 
             // The input method is switched off so that every character arrives through
@@ -52,10 +52,10 @@ namespace Bravevia.Laser.CommonControls
             {
                 // Loaded can fire more than once, so each handler is removed before it is added,
                 // keeping one subscription per window.
-                window.Closing -= new System.ComponentModel.CancelEventHandler(LaserUnitTextBox_Closing);
-                window.Closed -= new System.EventHandler(LaserUnitTextBox_Closed);
-                window.Closing += new System.ComponentModel.CancelEventHandler(LaserUnitTextBox_Closing);
-                window.Closed += new System.EventHandler(LaserUnitTextBox_Closed);
+                window.Closing -= LaserUnitTextBox_Closing;
+                window.Closed -= LaserUnitTextBox_Closed;
+                window.Closing += LaserUnitTextBox_Closing;
+                window.Closed += LaserUnitTextBox_Closed;
             }
             // Re-renders the stored value in the unit that is current when the box loads.
             this.Refresh();
@@ -64,8 +64,8 @@ namespace Bravevia.Laser.CommonControls
         void LaserUnitTextBox_Closed(object sender, System.EventArgs e)
         {
             var window = sender as System.Windows.Window;
-            window.Closing -= new System.ComponentModel.CancelEventHandler(LaserUnitTextBox_Closing);
-            window.Closed -= new System.EventHandler(LaserUnitTextBox_Closed);
+            window.Closing -= LaserUnitTextBox_Closing;
+            window.Closed -= LaserUnitTextBox_Closed;
         }
 
         void LaserUnitTextBox_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -134,7 +134,7 @@ namespace Bravevia.Laser.CommonControls
                     return;
                 }
                 // Unparsable text leaves the stored value and Text as they were.
-                if (!Double.TryParse(this.Text.ToString(), out parsed))
+                if (!Double.TryParse(this.Text, out parsed))
                 {
                     return;
                 }
@@ -195,7 +195,7 @@ namespace Bravevia.Laser.CommonControls
                 double ss;
                 // The assigned value is not used; the setter reparses Text, so callers assign
                 // Text. Unparsable text leaves the stored value unchanged.
-                if (Double.TryParse(this.Text.ToString().Trim(), out ss))
+                if (Double.TryParse(this.Text.Trim(), out ss))
                 {
                     this.ValueForStandard = ss;
                 }
@@ -331,7 +331,7 @@ namespace Bravevia.Laser.CommonControls
                 }
             }
 
-            if (Double.TryParse(this.Text.ToString().Trim(), out valueD))
+            if (Double.TryParse(this.Text.Trim(), out valueD))
             {
                 // The input is first rounded to entry precision, 3 decimals when UnitSystem is 0
                 // and 9 otherwise. Under 3 decimals, 1.23456 becomes 1.235.

@@ -190,7 +190,7 @@ namespace Bravevia.Laser.CommonControls
                 // rewritten as "7". Unparsable text such as "-" is left as it is.
                 if(!Regex.IsMatch(this.Text,@"^[\+-]?(0|[1-9][0-9]*)$")&&int.TryParse(this.Text, out numberInteger))
                 {
-                    this.Text = numberInteger.ToString().Trim();
+                    this.Text = numberInteger.ToString();
                 }
                     base.OnLostFocus(e);
                     e.Handled = true;
@@ -217,7 +217,7 @@ namespace Bravevia.Laser.CommonControls
                 {
                     // With no fixed precision the number takes its default form, so "12." becomes
                     // "12".
-                    this.Text = number.ToString().Trim();
+                    this.Text = number.ToString();
                 }
             }
 

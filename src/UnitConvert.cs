@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using Bravevia.Laser.CommonControls;
 
 namespace Bravevia.Laser.CommonControls
 {

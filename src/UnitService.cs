@@ -200,7 +200,7 @@ namespace Bravevia.Laser.CommonControls
 
             set 
             {
-                slu = (int?)value;
+                slu = value;
             }
         }
 
@@ -227,7 +227,7 @@ namespace Bravevia.Laser.CommonControls
             if (datum == null ||
                 !Double.TryParse(datum.ToString(), out dDatum))
             {
-                return (Double)0;
+                return 0;
             }
             return UnitService.MetricToSLU(dDatum, unit);
         }

@@ -14,14 +14,14 @@ namespace Bravevia.Laser.CommonControls
         {
             this.InitializeComponent();
             this.callback = callback;
-            base.Loaded += new RoutedEventHandler(this.WaitingDialog_Loaded);
+            this.Loaded += this.WaitingDialog_Loaded;
         }
 
         private void WaitingDialog_Loaded(object sender, RoutedEventArgs e)
         {
             // Work starts on Loaded so the spinner is on screen first. BeginInvoke runs the
             // callback on a thread-pool thread.
-            this.callback.BeginInvoke(new AsyncCallback(this.OnComplete), null);
+            this.callback.BeginInvoke(this.OnComplete, null);
         }
 
         private void OnComplete(IAsyncResult ar)
