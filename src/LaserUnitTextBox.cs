@@ -22,7 +22,7 @@ namespace Bravevia.Laser.CommonControls
         /// <summary>
         /// 储存值
         /// </summary>
-        private double privValue;
+        private double storedValue;
         /// <summary>
         /// Initialization
         /// </summary>
@@ -74,13 +74,13 @@ namespace Bravevia.Laser.CommonControls
             // validated before the window closes.
             if (this.IsFocused)
             {
-                var sb = string.Empty;
+                var errorMsg = string.Empty;
                 // Set before Verify so that OnLostFocus, if it follows during closing, does not
                 // show a second error box.
                 isWindowClosed = true;
-                if (!this.Verify(ref sb))
+                if (!this.Verify(ref errorMsg))
                 {
-                    CustomMessageBox.ShowOK(sb, "", Localizer.LS("UI.Controls.OK", "确定"), "Error");
+                    CustomMessageBox.ShowOK(errorMsg, "", Localizer.LS("UI.Controls.OK", "确定"), "Error");
                 }
                 // Another handler may still cancel the close, so the flag is cleared once the
                 // close has run.
@@ -101,10 +101,10 @@ namespace Bravevia.Laser.CommonControls
             // marked handled so it goes no further.
             if(e.Key == System.Windows.Input.Key.Return)
             {
-                var sb = string.Empty;
-                if(!this.Verify(ref sb))
+                var errorMsg = string.Empty;
+                if(!this.Verify(ref errorMsg))
                 {
-                    CustomMessageBox.ShowOK(sb, "", Localizer.LS("UI.Controls.OK", "确定"), "Error");
+                    CustomMessageBox.ShowOK(errorMsg, "", Localizer.LS("UI.Controls.OK", "确定"), "Error");
                     e.Handled = true;
                     return;
                 }
@@ -143,7 +143,7 @@ namespace Bravevia.Laser.CommonControls
             {
                 return;
             }
-            privValue = parsed;
+            storedValue = parsed;
             // Text shows the stored value converted to the current unit, not the raw input.
             this.Text = this.ValueForShow.ToString();
            
@@ -156,12 +156,12 @@ namespace Bravevia.Laser.CommonControls
         {
             get
             {
-                double ss;
-                if (Double.TryParse(this.ValueForStandard.ToString(), out ss))
+                double parsed;
+                if (Double.TryParse(this.ValueForStandard.ToString(), out parsed))
                 {
                     // Display precision is 3 decimals when UnitSystem is 0 and 4 otherwise. For
                     // example, 12.34567 shows as 12.346 or as 12.3457.
-                    return System.Math.Round(UnitService.MetricToSLU(ss, this.CurUnit), UnitService.UnitSystem == 0 ? 3 : 4);
+                    return System.Math.Round(UnitService.MetricToSLU(parsed, this.CurUnit), UnitService.UnitSystem == 0 ? 3 : 4);
                 }
                 else
                 {
@@ -177,13 +177,13 @@ namespace Bravevia.Laser.CommonControls
         {
             get
             {
-                double ss;
-                if (Double.TryParse(this.ValueForStandard.ToString(), out ss))
+                double parsed;
+                if (Double.TryParse(this.ValueForStandard.ToString(), out parsed))
                 {
                     // While editing, a UnitSystem other than 0 keeps up to 9 decimals instead of
                     // 4, so focusing and leaving the box without typing does not cut the stored
                     // value to display precision.
-                    return System.Math.Round(UnitService.MetricToSLU(ss, this.CurUnit), UnitService.UnitSystem == 0 ? 3 : ACCURACY);
+                    return System.Math.Round(UnitService.MetricToSLU(parsed, this.CurUnit), UnitService.UnitSystem == 0 ? 3 : ACCURACY);
                 }
                 else
                 {
@@ -192,12 +192,12 @@ namespace Bravevia.Laser.CommonControls
             }
             set
             {
-                double ss;
+                double parsed;
                 // The assigned value is not used; the setter reparses Text, so callers assign
                 // Text. Unparsable text leaves the stored value unchanged.
-                if (Double.TryParse(this.Text.Trim(), out ss))
+                if (Double.TryParse(this.Text.Trim(), out parsed))
                 {
-                    this.ValueForStandard = ss;
+                    this.ValueForStandard = parsed;
                 }
                 
             }
@@ -209,7 +209,7 @@ namespace Bravevia.Laser.CommonControls
         {
             get
             {
-                return privValue;
+                return storedValue;
             }
             set
             {
@@ -219,14 +219,14 @@ namespace Bravevia.Laser.CommonControls
                 {
                     return;
                 }
-                double ss;
-                if (Double.TryParse(value.ToString(), out ss))
+                double parsed;
+                if (Double.TryParse(value.ToString(), out parsed))
                 {
-                    // Input is in the current unit, while privValue is kept in standard units.
-                    privValue = UnitService.MetricFromSLU(ss, this.CurUnit);
+                    // Input is in the current unit, while storedValue is kept in standard units.
+                    storedValue = UnitService.MetricFromSLU(parsed, this.CurUnit);
                     // Writing Source raises SourcePropertyChanged, which calls Refresh. Refresh
-                    // reparses Source into privValue and rewrites Text.
-                    this.Source = privValue.ToString();
+                    // reparses Source into storedValue and rewrites Text.
+                    this.Source = storedValue.ToString();
                 }
                
             }
@@ -252,14 +252,14 @@ namespace Bravevia.Laser.CommonControls
         /// <param name="e"></param>
         protected override void OnLostFocus(System.Windows.RoutedEventArgs e)
         {
-            var temp = string.Empty;
+            var errorMsg = string.Empty;
             // While the window is closing, the Closing handler has already validated this box, so
             // no second message box is shown.
             if (!isWindowClosed)
             {
-                if (!this.Verify(ref temp))
+                if (!this.Verify(ref errorMsg))
                 {
-                    CustomMessageBox.ShowOK(temp, "", Localizer.LS("UI.Controls.OK", "确定"), "Error");
+                    CustomMessageBox.ShowOK(errorMsg, "", Localizer.LS("UI.Controls.OK", "确定"), "Error");
                 }
             }
 
@@ -343,11 +343,11 @@ namespace Bravevia.Laser.CommonControls
                 if (this.Min != null && this.Max != null)
                 {
                     // The bounds are converted to the current unit only for the message text.
-                    var minStr = UnitService.MetricToSLU((double)this.Min, this.CurUnit);
-                    var maxStr = UnitService.MetricToSLU((double)this.Max, this.CurUnit);
+                    var minShown = UnitService.MetricToSLU((double)this.Min, this.CurUnit);
+                    var maxShown = UnitService.MetricToSLU((double)this.Max, this.CurUnit);
                     if (value < this.Min || value > this.Max)   
                     {
-                        errorMsg = string.Format(Localizer.LS("UI.LaserControls.InputRange", "验证失败: 输入值应在[{0},{1}]之间"), minStr.ToString("F" + (UnitService.UnitSystem == 0 ? 3 : 4)), maxStr.ToString("F" + (UnitService.UnitSystem == 0 ? 3 : 4)));
+                        errorMsg = string.Format(Localizer.LS("UI.LaserControls.InputRange", "验证失败: 输入值应在[{0},{1}]之间"), minShown.ToString("F" + (UnitService.UnitSystem == 0 ? 3 : 4)), maxShown.ToString("F" + (UnitService.UnitSystem == 0 ? 3 : 4)));
                         return false;
                     }
                 }
@@ -355,18 +355,18 @@ namespace Bravevia.Laser.CommonControls
                 {
                     // Max is non-null here, because the case with both bounds null returned
                     // earlier.
-                    var maxStr = UnitService.MetricToSLU((double)this.Max, this.CurUnit);
+                    var maxShown = UnitService.MetricToSLU((double)this.Max, this.CurUnit);
                     if (value > this.Max)
                     {
-                        errorMsg = string.Format(Localizer.LS("LaserUI.Controls.ParamInputValueRange_OMax", "验证失败: 输入值应小于({0})"), maxStr.ToString("F" + (UnitService.UnitSystem == 0 ? 3 : 4)));
+                        errorMsg = string.Format(Localizer.LS("LaserUI.Controls.ParamInputValueRange_OMax", "验证失败: 输入值应小于({0})"), maxShown.ToString("F" + (UnitService.UnitSystem == 0 ? 3 : 4)));
                         return false;
                     }
                 }
                 else
                 {
                     if (value < this.Min){
-                        var minStr = UnitService.MetricToSLU((double)this.Min, this.CurUnit);
-                        errorMsg = string.Format(Localizer.LS("LaserUI.Controls.ParamInputValueRange_OMin", "验证失败: 输入值应大于({0})"), minStr.ToString("F" + (UnitService.UnitSystem == 0 ? 3 : 4)));
+                        var minShown = UnitService.MetricToSLU((double)this.Min, this.CurUnit);
+                        errorMsg = string.Format(Localizer.LS("LaserUI.Controls.ParamInputValueRange_OMin", "验证失败: 输入值应大于({0})"), minShown.ToString("F" + (UnitService.UnitSystem == 0 ? 3 : 4)));
                         return false;
                     }
                 }
@@ -386,7 +386,7 @@ namespace Bravevia.Laser.CommonControls
         /// </summary>
         private void ChangeUnit()
         {
-            // privValue is kept in standard units, so a unit change only re-renders it and the
+            // storedValue is kept in standard units, so a unit change only re-renders it and the
             // stored value stays the same.
             this.Text = this.ValueForShow.ToString();
         }
@@ -461,26 +461,26 @@ namespace Bravevia.Laser.CommonControls
         protected bool SetIsInteger(string text)
         {
             int number = 0;
-            string style = string.Empty;
+            string newText = string.Empty;
             if (!string.IsNullOrEmpty(this.SelectedText))
             {
                 // With a selection, the selected part is replaced by the new text; otherwise the
                 // text is inserted at the caret.
-                var str1 = this.Text.Substring(0, this.SelectionStart);
-                var str2 = this.Text.Substring(this.SelectionStart + this.SelectionLength);
-                style = str1 + text + str2;
+                var before = this.Text.Substring(0, this.SelectionStart);
+                var after = this.Text.Substring(this.SelectionStart + this.SelectionLength);
+                newText = before + text + after;
             }
             else
             {
-                style = this.Text.Insert(this.CaretIndex, text);
+                newText = this.Text.Insert(this.CaretIndex, text);
             }
 
             // A lone sign is allowed so that a signed number can be typed from scratch.
             // int.TryParse rejects values beyond Int32, such as 2147483648.
-            if (!int.TryParse(style, out number) && style != "-" && style != "+") { return false; }
+            if (!int.TryParse(newText, out number) && newText != "-" && newText != "+") { return false; }
             // Leading zeros such as "007" are refused, as is anything other than digits and one
             // leading sign.
-            if (!Regex.IsMatch(style, @"^[\+-]?(0|[1-9][0-9]*)$") && !Regex.IsMatch(style, @"^[\+-]?$")) { return false; }
+            if (!Regex.IsMatch(newText, @"^[\+-]?(0|[1-9][0-9]*)$") && !Regex.IsMatch(newText, @"^[\+-]?$")) { return false; }
 
             return true;
         }
@@ -490,24 +490,24 @@ namespace Bravevia.Laser.CommonControls
         protected bool SetIsDecimal(string text)
         {
             Double number = 0;
-            int numberOne = 0;
-            string style = string.Empty;
+            int integer = 0;
+            string newText = string.Empty;
             if (!string.IsNullOrEmpty(this.SelectedText))
             {
-                var str1 = this.Text.Substring(0, this.SelectionStart);
-                var str2 = this.Text.Substring(this.SelectionStart + this.SelectionLength);
-                style = str1 + text + str2;
+                var before = this.Text.Substring(0, this.SelectionStart);
+                var after = this.Text.Substring(this.SelectionStart + this.SelectionLength);
+                newText = before + text + after;
             }
             else
             {
-                style = this.Text.Insert(this.CaretIndex, text);
+                newText = this.Text.Insert(this.CaretIndex, text);
             }
 
             // A lone sign is let through so that a negative value can be typed.
-            if (!Double.TryParse(style, out number) && !int.TryParse(style, out numberOne) && style != "-" && style != "+") { return false; }
+            if (!Double.TryParse(newText, out number) && !int.TryParse(newText, out integer) && newText != "-" && newText != "+") { return false; }
             // Accepted shapes include "12", "-0.5" and "12." while typing. ".5", "01.5" and "1e3"
             // are refused. Only '.' is accepted as the decimal separator.
-            if (!Regex.IsMatch(style, @"^[\+-]?(0|[1-9][0-9]*)\.\d*$") && !Regex.IsMatch(style, @"^[\+-]?(0|[1-9][0-9]*)$") && !Regex.IsMatch(style, @"^[\+-]?$")) { return false; }
+            if (!Regex.IsMatch(newText, @"^[\+-]?(0|[1-9][0-9]*)\.\d*$") && !Regex.IsMatch(newText, @"^[\+-]?(0|[1-9][0-9]*)$") && !Regex.IsMatch(newText, @"^[\+-]?$")) { return false; }
             return true;
         }
         #region Dependency Property
@@ -519,7 +519,7 @@ namespace Bravevia.Laser.CommonControls
         /// <summary>
         /// 当前公英制
         /// </summary>
-        private static readonly DependencyProperty CurUnitProperty = DependencyProperty.Register("CurUnit", typeof(string), typeof(LaserUnitTextBox), new PropertyMetadata(null, PropertyChanged));
+        private static readonly DependencyProperty CurUnitProperty = DependencyProperty.Register("CurUnit", typeof(string), typeof(LaserUnitTextBox), new PropertyMetadata(null, CurUnitPropertyChanged));
         /// <summary>
         /// 导出的公英制
         /// </summary>
@@ -629,7 +629,7 @@ namespace Bravevia.Laser.CommonControls
         /// <summary>
         /// 属性改变
         /// </summary>
-        private static void PropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void CurUnitPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (DesignerProperties.GetIsInDesignMode(d))
             {

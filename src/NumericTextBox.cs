@@ -74,20 +74,20 @@ namespace Bravevia.Laser.CommonControls
         protected bool SetIsInteger(string text)
         {
             int number = 0;
-            string style = string.Empty;
+            string newText = string.Empty;
             if (!string.IsNullOrEmpty(this.SelectedText))
             {
-                var str1 = this.Text.Substring(0, this.SelectionStart);
-                var str2 = this.Text.Substring(this.SelectionStart + this.SelectionLength);
-                style = str1 + text + str2;
+                var before = this.Text.Substring(0, this.SelectionStart);
+                var after = this.Text.Substring(this.SelectionStart + this.SelectionLength);
+                newText = before + text + after;
             }
             else
             {
-                style = this.Text.Insert(this.CaretIndex, text);
+                newText = this.Text.Insert(this.CaretIndex, text);
             }
 
-            if (!int.TryParse(style, out number) && style != "-" && style != "+") { return false; }
-            if (!Regex.IsMatch(style, @"^[\+-]?(0|[1-9][0-9]*)$") && !Regex.IsMatch(style, @"^[\+-]?$")) { return false; }
+            if (!int.TryParse(newText, out number) && newText != "-" && newText != "+") { return false; }
+            if (!Regex.IsMatch(newText, @"^[\+-]?(0|[1-9][0-9]*)$") && !Regex.IsMatch(newText, @"^[\+-]?$")) { return false; }
 
             return true;
         }
@@ -97,21 +97,21 @@ namespace Bravevia.Laser.CommonControls
         protected bool SetIsDecimal(string text)
         {
             Double number = 0;
-            int numberOne = 0;
-            string style = string.Empty;
+            int integer = 0;
+            string newText = string.Empty;
             if (!string.IsNullOrEmpty(this.SelectedText))
             {
-                var str1 = this.Text.Substring(0, this.SelectionStart);
-                var str2 = this.Text.Substring(this.SelectionStart + this.SelectionLength);
-                style = str1 + text + str2;
+                var before = this.Text.Substring(0, this.SelectionStart);
+                var after = this.Text.Substring(this.SelectionStart + this.SelectionLength);
+                newText = before + text + after;
             }
             else
             {
-                style = this.Text.Insert(this.CaretIndex, text);
+                newText = this.Text.Insert(this.CaretIndex, text);
             }
 
-            if (!Double.TryParse(style, out number) && !int.TryParse(style, out numberOne) && style != "-" && style != "+") { return false; }
-            string strr = string.Empty;
+            if (!Double.TryParse(newText, out number) && !int.TryParse(newText, out integer) && newText != "-" && newText != "+") { return false; }
+            string decimalDigits = string.Empty;
             if (NumberOfVaildDecimal > 0)
             {
                 if (IsConvertibleToImperial && UnitService.UnitSystem == 1)
@@ -119,19 +119,19 @@ namespace Bravevia.Laser.CommonControls
                     // The quantifier applies to the digits after the point. With 2 decimals,
                     // "\.\d{0,2}" accepts "1.25" but not "1.255"; in imperial mode "{0,3}" accepts
                     // it.
-                    strr = "{0," + (NumberOfVaildDecimal + 1) + "}";
+                    decimalDigits = "{0," + (NumberOfVaildDecimal + 1) + "}";
                 }
                 else
                 {
-                    strr = "{0," + NumberOfVaildDecimal + "}";
+                    decimalDigits = "{0," + NumberOfVaildDecimal + "}";
                 }
             }
             else
             {
-                strr = "*";
+                decimalDigits = "*";
             }
-            var temp = @"^[\+-]?(0|[1-9][0-9]*)\.\d" + strr + "$";
-            if (!Regex.IsMatch(style, temp) && !Regex.IsMatch(style, @"^[\+-]?(0|[1-9][0-9]*)$") && !Regex.IsMatch(style, @"^[\+-]?$")) { return false; }
+            var decimalPattern = @"^[\+-]?(0|[1-9][0-9]*)\.\d" + decimalDigits + "$";
+            if (!Regex.IsMatch(newText, decimalPattern) && !Regex.IsMatch(newText, @"^[\+-]?(0|[1-9][0-9]*)$") && !Regex.IsMatch(newText, @"^[\+-]?$")) { return false; }
             return true;
         }        
         private void NumberTextBox_PreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)

@@ -142,7 +142,7 @@ namespace Bravevia.Laser.CommonControls
         /// <summary>
         /// 当前的米制/英制系统切换 
         /// </summary> 
-        private static int? slu = 0;
+        private static int? unitSystem = 0;
 
         #endregion
 
@@ -188,9 +188,9 @@ namespace Bravevia.Laser.CommonControls
         { 
             get 
             {
-                if (slu.HasValue)
+                if (unitSystem.HasValue)
                 {
-                    return slu.Value;
+                    return unitSystem.Value;
                 }
                 else
                 {
@@ -200,7 +200,7 @@ namespace Bravevia.Laser.CommonControls
 
             set 
             {
-                slu = value;
+                unitSystem = value;
             }
         }
 
